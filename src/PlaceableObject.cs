@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// A placeable object which can be moved around. SauceBottle derives from this.
+public class PlaceableObject : MonoBehaviour
+{
+    public bool moving;
+}
