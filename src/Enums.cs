@@ -28,10 +28,3 @@ public enum ObjectType
     TopBun,
     SauceBottle
 }
-
-public enum SauceType
-{
-    Tomato,
-    Sludge,
-    Magic
-}

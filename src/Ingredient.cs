@@ -1,20 +1,7 @@
 /*
- * Declares the ingredient and sauce kinds used when building burgers.
+ * Declares the sauce kinds used when building burgers; the ingredient kinds are in Enums.cs.
  */
 using UnityEngine;
-
-//Enum for ingredient types
-public enum IngredientType
-{
-    Lettuce,
-    Onion,
-    Bun,
-    TopBun,
-    Patty,
-    Tomato,
-    Cheese,
-    Pickle
-}
 
 public enum SauceType
 {
