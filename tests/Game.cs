@@ -60,7 +60,9 @@ public abstract class Game
 
     protected void GrabTopBun()
     {
-        AimAt(Find("TopBun(Clone)"));
+        GameObject bun = null;
+        WaitFor(() => (bun = Engine.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == "TopBun" && g.transform.parent == TopBunDispenser.inst.transform)) != null);
+        AimAt(bun);
         Play("click", "wait 0.5");
     }
 
