@@ -69,7 +69,6 @@ namespace UnityEngine
         public Color color = Color.white;
         internal readonly Dictionary<int, float> floats = new Dictionary<int, float>();
         public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; color = source.color; name = source.name; foreach (var f in source.floats) floats[f.Key] = f.Value; }
         public void SetFloat(int nameID, float value) => floats[nameID] = value;
         public float GetFloat(string name) => floats.TryGetValue(Shader.PropertyToID(name), out var v) ? v : 0f;
         public override string ToString() => string.Join(" ", new[] { color.ToString() }.Concat(floats.Select(f => $"{Shader.IdName(f.Key)}={f.Value:0.###}")));
@@ -77,15 +76,10 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public Material sharedMaterial;
         Material own;
 
-        // The renderer's own copy, made on first use.
-        public Material material
-        {
-            get => own ??= sharedMaterial != null ? new Material(sharedMaterial) : new Material((Shader)null);
-            set => own = value;
-        }
+        // The renderer's own material, made on first use: no two renderers share one.
+        public Material material => own ??= new Material((Shader)null);
 
         // The object's box: a unit cube at its position, times its scale.
         public Bounds bounds

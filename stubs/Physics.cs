@@ -10,7 +10,7 @@ using StandIn;
 namespace UnityEngine
 {
     public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-    public enum RigidbodyConstraints { None = 0, FreezeAll = 126 }
+    public enum RigidbodyConstraints { None = 0 }
 
     public class Collider : Component
     {
@@ -87,7 +87,6 @@ namespace UnityEngine
     public class Collision
     {
         public GameObject gameObject { get; internal set; }
-        public Collider collider { get; internal set; }
     }
 
     public static class Physics
@@ -132,8 +131,8 @@ namespace UnityEngine
                     }
                     else
                     {
-                        Engine.SendToObject(a.gameObject, "OnCollisionStay", new Collision { gameObject = b.gameObject, collider = b });
-                        Engine.SendToObject(b.gameObject, "OnCollisionStay", new Collision { gameObject = a.gameObject, collider = a });
+                        Engine.SendToObject(a.gameObject, "OnCollisionStay", new Collision { gameObject = b.gameObject });
+                        Engine.SendToObject(b.gameObject, "OnCollisionStay", new Collision { gameObject = a.gameObject });
                     }
                 }
             Engine.triggerPairs = now;
