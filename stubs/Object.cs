@@ -6,7 +6,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using StandIn;
 
 namespace UnityEngine
@@ -37,8 +36,7 @@ namespace UnityEngine
         public static void Destroy(Object obj) => Engine.DestroyLater(obj, 0);
         public static void Destroy(Object obj, float t) => Engine.DestroyLater(obj, t);
 
-        public static T[] FindObjectsOfType<T>() where T : Object =>
-            Engine.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
+        public static T[] FindObjectsOfType<T>() where T : Component => Engine.Active<T>().ToArray();
 
         public static T Instantiate<T>(T original) where T : Object => Engine.Clone(original, null, false, default, default);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Engine.Clone(original, parent, false, default, default);

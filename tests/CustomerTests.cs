@@ -160,9 +160,8 @@ public class CustomerTests : Game
     public void J12_J14_StagesBringMoreCustomersOfOtherColoursOnce()
     {
         var gm = GameManager.inst;
-        float rate = 0, fall = 0;
         Skip();
-        rate = IngredientTube.tube.spawnRate; fall = IngredientManager.inst.fallSpeed;
+        float rate = IngredientTube.tube.spawnRate, fall = IngredientManager.inst.fallSpeed;
         for (int served = 0; served < gm.burgersToSecondStage; served++) { WaitFor(() => Waiting() != null); Serve(MakeBurger()); }
         Play("wait 1");
         Assert.True(gm.customerRunning1.activeInHierarchy);
