@@ -75,7 +75,7 @@ public class Customer : MonoBehaviour
         displayName = Names.GetRandomName();
         desiredBurger = burgerToDesire;
 
-        voiceId = AudioManager.inst.customerSoundEffects[Random.Range(0, AudioManager.inst.customerSoundEffects.Count)].id;
+        voiceId = Random.Range(0, AudioManager.inst.customerSoundEffects.Count);
 
         movingToWindow = true;
 

@@ -150,7 +150,7 @@ public class End : MonoBehaviour
 
         StartCoroutine(ExplodePlanet());
 
-        while(resturant.transform.rotation != Quaternion.Euler(-15,-91,0))
+        while(resturant.transform.rotation != Quaternion.Euler(-14,-91,0))
         {
             resturant.transform.rotation = Quaternion.Slerp(resturant.transform.rotation, Quaternion.Euler(-14,-91,0), 2 * Time.deltaTime);
             yield return null;

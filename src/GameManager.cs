@@ -187,7 +187,7 @@ public class GameManager : MonoBehaviour
         {
             if (customerSpawnTimer <= 0)
             {
-                currentCustomers.Add(Instantiate(customerPrefabs[Random.Range(0, customerPrefabs.Count - 1)], customerSpawnLocation.transform.position, Quaternion.identity));
+                currentCustomers.Add(Instantiate(customerPrefabs[Random.Range(0, customerPrefabs.Count)], customerSpawnLocation.transform.position, Quaternion.identity));
                 currentCustomers[currentCustomers.Count - 1].Setup(GetStandingLocation(),customerDespawnLocation);
                 customerSpawnTimer = minTimeBetweenCustomerSpawns;
             }

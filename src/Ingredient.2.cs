@@ -266,9 +266,9 @@ public class Ingredient : PlaceableObject
                 }
                 right = !right;
                 yield return null;
-                time = time + Time.deltaTime;
+                time = time + (Time.deltaTime * deltaTimeMultiplier);
             }
-            yield return new WaitForSeconds(1);
+            yield return new WaitForSeconds(howLong);
 
             GameManager.inst.currentCustomers.Remove(transform.GetComponent<Customer>());
         }

@@ -81,6 +81,7 @@ public class IngredientGrabber : MonoBehaviour
                 if (hit.collider.gameObject != curOutline.gameObject)
                 {
                     curOutline.enabled = false;
+                    curOutline = null;
                 }
             }
             laserPointer.SetPosition(1, transform.InverseTransformPoint(hit.point));

@@ -66,16 +66,17 @@ public class OrderScreenUI : MonoBehaviour
             {
                 orderUIs[i].beingUsed = false;
                 orderUIs[i].anim.Play("OrderDisappearAnim");
-                StartCoroutine(DisableOrder(orderUIs[i].containerObject));
+                StartCoroutine(DisableOrder(orderUIs[i]));
             }
         }
     }
 
-    private IEnumerator DisableOrder(GameObject obj)
+    private IEnumerator DisableOrder(OrderUI order)
     {
         yield return new WaitForSeconds(0.2f);
 
-        obj.SetActive(false);
+        if (!order.beingUsed)
+            order.containerObject.SetActive(false);
     }
 }
 

@@ -166,7 +166,7 @@ public class Tutorial : MonoBehaviour
         yield return new WaitForSeconds(10.5f);
         if (tutorialDone)
             yield return null;
-        GameManager.inst.currentCustomers.Add(Instantiate(GameManager.inst.customerPrefabs[Random.Range(0, GameManager.inst.customerPrefabs.Count - 1)], GameManager.inst.customerSpawnLocation.transform.position, Quaternion.identity));
+        GameManager.inst.currentCustomers.Add(Instantiate(GameManager.inst.customerPrefabs[Random.Range(0, GameManager.inst.customerPrefabs.Count)], GameManager.inst.customerSpawnLocation.transform.position, Quaternion.identity));
         GameManager.inst.currentCustomers[GameManager.inst.currentCustomers.Count - 1].Setup(GameManager.inst.GetStandingLocation(), GameManager.inst.customerDespawnLocation);
         yield return new WaitForSeconds(2f);
         SetScreenText(14);
@@ -178,7 +178,7 @@ public class Tutorial : MonoBehaviour
         yield return new WaitForSeconds(4f);
         if (tutorialDone)
             yield return null;
-        GameManager.inst.currentCustomers.Add(Instantiate(GameManager.inst.customerPrefabs[Random.Range(0, GameManager.inst.customerPrefabs.Count - 1)], GameManager.inst.customerSpawnLocation.transform.position, Quaternion.identity));
+        GameManager.inst.currentCustomers.Add(Instantiate(GameManager.inst.customerPrefabs[Random.Range(0, GameManager.inst.customerPrefabs.Count)], GameManager.inst.customerSpawnLocation.transform.position, Quaternion.identity));
         GameManager.inst.currentCustomers[GameManager.inst.currentCustomers.Count - 1].Setup(GameManager.inst.GetStandingLocation(), GameManager.inst.customerDespawnLocation);
         yield return new WaitForSeconds(2f);
         SetScreenText(16);
@@ -201,7 +201,7 @@ public class Tutorial : MonoBehaviour
             yield return null;
         GameManager.inst.doingTutorial = false;
         UI.ui.tutorialScreen.SetActive(false);
-        AudioManager.inst.backgroundMusicAudioSource.enabled = false;
+        AudioManager.inst.backgroundMusicAudioSource.Play();
         skipButton.SetActive(false);
     }
 
@@ -240,6 +240,7 @@ public class Tutorial : MonoBehaviour
         AudioManager.inst.backgroundMusicAudioSource.Play();
         audioSource.enabled = false;
         skipButton.SetActive(false);
+        StopAllCoroutines();
         enabled = false;
     }
 }

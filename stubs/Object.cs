@@ -106,6 +106,7 @@ namespace UnityEngine
         internal bool started;
 
         public void StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+        public void StopAllCoroutines() => Engine.StopCoroutines(this);
     }
 
     public class Transform : Component

@@ -50,6 +50,8 @@ public class CustomerTests : Game
     [Fact]
     public void J12_ACustomerComesWithAnOrderAndSaysHello()
     {
+        AudioManager.inst.customerSoundEffects.RemoveAt(1);
+        AudioManager.inst.customerSoundEffects[0].id = 1;
         Skip();
         var gm = GameManager.inst;
         WaitFor(() => gm.currentCustomers.Count == 1);
@@ -64,8 +66,21 @@ public class CustomerTests : Game
         Assert.Equal(customer.visualColour.r + 0.1f, order.icon.color.r, 4);
         Assert.Equal(customer.desiredBurger[0].icon, order.ingredients[0].sprite);
         Assert.Equal("OrderAppearAnim", order.anim.playing);
-        WaitFor(() => Printed("hello' on Customer(Clone)"));
+        WaitFor(() => Printed("'voice0 hello' on Customer(Clone)"));
         Assert.InRange(Vector3.Distance(customer.standLocation.transform.position, customer.transform.position), 0, 0.05f);
+    }
+
+    [Fact]
+    public void J12_TheLastCustomerPrefabComesToo()
+    {
+        var gm = GameManager.inst;
+        var other = Engine.MakePrefab(Object.Instantiate(gm.customerPrefabs[0]));
+        other.name = "Other";
+        gm.customerPrefabs.Add(other);
+        Kitchen.Set(gm, "maxCustomersAtATime", 3);
+        Skip();
+        WaitFor(() => gm.currentCustomers.Count == 3);
+        Assert.Contains(gm.currentCustomers, c => c.name == "Other(Clone)");
     }
 
     [Fact]

@@ -75,10 +75,19 @@ public abstract class Game
         Play("click", $"wait {wait}");
     }
 
+    /// <summary>Stacks these on a free burger, a sauce from its bottle, and tops it.</summary>
     protected Burger MakeBurger(params string[] kinds)
     {
         var burger = FreeBurger();
-        foreach (var kind in kinds) { GrabFalling(kind); Click(burger); }
+        foreach (var kind in kinds)
+        {
+            if (!kind.EndsWith("Sauce")) { GrabFalling(kind); Click(burger); continue; }
+            var bottle = Find(kind.Replace("Purple", "") + "Bottle").GetComponent<SauceBottle>();
+            var holder = bottle.curHolder;
+            Click(bottle);
+            Click(burger);
+            Click(holder);
+        }
         GrabTopBun();
         Click(burger);
         return burger;

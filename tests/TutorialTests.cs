@@ -68,6 +68,8 @@ public class TutorialTests : Game
         Assert.True(AudioManager.inst.backgroundMusicAudioSource.isPlaying);
         Assert.False(Tutorial.inst.audioSource.enabled);
         Assert.False(Tutorial.inst.skipButton.activeInHierarchy);
+        Play("wait 25");
+        Assert.Equal(1, Tutorial.inst.progress);
     }
 
     [Fact]
