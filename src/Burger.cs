@@ -75,7 +75,7 @@ public class Burger : PlaceableObject
         // top then becomes 0.059.
         ingredient.transform.localPosition = new Vector3(0f, topOfBurgerHeight + (ingredient.height / 2f), 0f);
         ingredient.transform.eulerAngles = new Vector3(0f, Random.Range(0, 360), 0f);
-        topOfBurgerHeight += ingredient.GetComponent<Ingredient>().height;
+        topOfBurgerHeight += ingredient.height;
         ingredients.Add(ingredient);
 
         //Play ingredient sound

@@ -210,7 +210,7 @@ public class Customer : MonoBehaviour
             }
             else
             {
-                StartCoroutine(ingredient.ingredientEffect.PlayEffect(transform.Find("Alien Model/Alien Placeholder").GetComponent<SkinnedMeshRenderer>().GetComponent<Renderer>(), ingredient));
+                StartCoroutine(ingredient.ingredientEffect.PlayEffect(transform.Find("Alien Model/Alien Placeholder").GetComponent<SkinnedMeshRenderer>(), ingredient));
             }
         }
         

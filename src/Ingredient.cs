@@ -60,7 +60,7 @@ public class Ingredient : PlaceableObject
             rig.isKinematic = true;
             if(Vector3.Distance(transform.position, targetLocation.transform.position) < 0.1f)
             {
-                targetLocation.GetComponent<Burger>().AddIngredient(gameObject.GetComponent<Ingredient>());
+                targetLocation.GetComponent<Burger>().AddIngredient(this);
             }
             else
             {
@@ -95,7 +95,7 @@ public class Ingredient : PlaceableObject
     {
         if(dropped == true && col.gameObject.tag == "Burger")
         {
-            col.gameObject.GetComponent<Burger>().AddIngredient(gameObject.GetComponent<Ingredient>());
+            col.gameObject.GetComponent<Burger>().AddIngredient(this);
             dropped = false;
         }
     }

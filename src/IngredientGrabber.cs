@@ -136,7 +136,7 @@ public class IngredientGrabber : MonoBehaviour
                     {
                         if (heldIngredient != null)
                         {
-                            if (burgerRef.GetComponent<Burger>().canAddIngredients == true)
+                            if (burgerRef.canAddIngredients == true)
                             {
                                 heldIngredient.transform.parent = null;
                                 heldIngredient.DropIngredient();
@@ -177,7 +177,7 @@ public class IngredientGrabber : MonoBehaviour
             {
                 if (OVRInput.GetDown(mainButton) || Input.GetMouseButtonDown(0))
                 {
-                    if (burgerHeld == true && hit.collider.GetComponent<BurgerHolder>().linkedBurger == burgerRef && burgerRef.GetComponent<PlaceableObject>().moving == false)
+                    if (burgerHeld == true && hit.collider.GetComponent<BurgerHolder>().linkedBurger == burgerRef && burgerRef.moving == false)
                     {
                         burgerRef.GetComponent<Collider>().enabled = true;
                         burgerRef.GetComponent<Rigidbody>().isKinematic = false;
@@ -255,14 +255,14 @@ public class IngredientGrabber : MonoBehaviour
                         heldSauceBottle = hit.collider.gameObject.GetComponent<SauceBottle>();
 
                         heldSauceBottle.GetComponent<Collider>().enabled = false;
-                        heldSauceBottle.gameObject.GetComponent<Rigidbody>().isKinematic = true;
+                        heldSauceBottle.GetComponent<Rigidbody>().isKinematic = true;
                         hit.collider.enabled = false;
                         heldSauceBottle.curHolder.containsSauceBottle = false;
                         heldSauceBottle.held = true;
 
                         AudioManager.inst.PlaySound(SFX.SFXType.PickupIngredient, AudioManager.inst.SFXAudioSources[0]);
 
-                        GameManager.inst.ObjectMoveTo(heldSauceBottle.transform.gameObject, objectHeldPosition, this.gameObject, ObjectType.SauceBottle);
+                        GameManager.inst.ObjectMoveTo(heldSauceBottle.gameObject, objectHeldPosition, this.gameObject, ObjectType.SauceBottle);
                     }
                 }
 

@@ -7,9 +7,7 @@ public class Names : MonoBehaviour
 
     public static string GetRandomName()
     {
-        string name = string.Empty;
-
-        name = first[Random.Range(0, first.Length)];
+        string name = first[Random.Range(0, first.Length)];
         name += second[Random.Range(0, second.Length)];
 
         return name;

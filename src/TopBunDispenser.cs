@@ -49,7 +49,7 @@ public class TopBunDispenser : MonoBehaviour
         if (overflow && spewTimer > 0.3f)
         {
             spewTimer = 0.0f;
-            AddNewBun(Random.Range(0, 2) == 1 ? true : false);
+            AddNewBun(Random.Range(0, 2) == 1);
         }
     }
 
