@@ -94,12 +94,12 @@ public class Customer : MonoBehaviour
         {
             currentAlienColours.Remove(GameManager.inst.curAlienColours[x]);
         }
-        Color returndatthing = currentAlienColours[Random.Range(0, currentAlienColours.Count)];
+        Color alienColour = currentAlienColours[Random.Range(0, currentAlienColours.Count)];
 
-        visualColour = returndatthing;
+        visualColour = alienColour;
 
-        GameManager.inst.curAlienColours.Add(returndatthing);
-        return returndatthing;
+        GameManager.inst.curAlienColours.Add(alienColour);
+        return alienColour;
     }
 
     void Update()
@@ -229,7 +229,7 @@ public class Customer : MonoBehaviour
             return CustomerEmotion.Good;
         }
         int howManyIngredientconsidered = 0;
-        int allIngredients = burger.ingredientTypes.Count;
+        int ingredientCount = burger.ingredientTypes.Count;
 
         for (int i = 0; i < burger.ingredientTypes.Count; i++)
         {
@@ -240,13 +240,13 @@ public class Customer : MonoBehaviour
         }
 
 
-        float percentageChance = (100f / allIngredients) * howManyIngredientconsidered;
+        float percentageChance = (100f / ingredientCount) * howManyIngredientconsidered;
 
 
 
-        if (allIngredients < desiredBurger.Count)
+        if (ingredientCount < desiredBurger.Count)
         {
-            for (; allIngredients < desiredBurger.Count; allIngredients++)
+            for (; ingredientCount < desiredBurger.Count; ingredientCount++)
             {
                 percentageChance -= 100 / desiredBurger.Count;
             }

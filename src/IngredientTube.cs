@@ -73,7 +73,7 @@ public class IngredientTube : MonoBehaviour
     //Every 3.5 seconds most in demand ingredients increase spawn chance
     void OvertimeIncrease()
     {
-        List<Ingredient> currentBurgers = new List<Ingredient>();
+        List<Ingredient> inDemandIngredients = new List<Ingredient>();
 
         foreach (Customer customer in GameManager.inst.currentCustomers)
         {
@@ -81,17 +81,17 @@ public class IngredientTube : MonoBehaviour
             {
                 for (int i = 0; i < customer.desiredBurger.Count; i++)
                 {
-                    if (!currentBurgers.Contains(customer.desiredBurger[i]))
+                    if (!inDemandIngredients.Contains(customer.desiredBurger[i]))
                     {
-                        currentBurgers.Add(customer.desiredBurger[i]);
+                        inDemandIngredients.Add(customer.desiredBurger[i]);
                     }
                 }
             }
         }
 
-        for (int i = 0; i < currentBurgers.Count; i++)
+        for (int i = 0; i < inDemandIngredients.Count; i++)
         {
-            IngredientSpawnObject ingredient = ingredients.Find(e => e.obj == currentBurgers[i]);
+            IngredientSpawnObject ingredient = ingredients.Find(e => e.obj == inDemandIngredients[i]);
             if (ingredient.spawnChance < 12)
             {
                 ingredient.spawnChance += 1;
